@@ -18,9 +18,9 @@ namespace ArmyBodger.Core
         }
 
         /// <summary>
-        /// Typed as object even though it is given a Header instance.
+        /// Dynamic, so header members are bound at run time.
         /// </summary>
-        public object Header { get; set; }
+        public dynamic Header { get; set; }
 
         public List<string> ScriptFiles { get; set; }
 

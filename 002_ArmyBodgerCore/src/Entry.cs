@@ -394,14 +394,14 @@ namespace ArmyBodger.Core
                         result.Append(upgrade.Equipment.Name + ",");
                 }
 
-                // Drops the trailing comma after the upgrades; with none applied it removes the
-                // opening parenthesis instead.
-                result.Remove(result.Length - 1, 1);
-
                 foreach (String option in equipmentDescriptions)
                 {
                     result.Append(equipmentCounts[option] + " x " + option + ",");
                 }
+
+                // Drops the trailing comma after the upgrades and options; with none of either it
+                // removes the opening parenthesis instead.
+                result.Remove(result.Length - 1, 1);
 
                 // The opening parenthesis may have been removed above, so the closing one is only
                 // added when it survived.
@@ -444,18 +444,18 @@ namespace ArmyBodger.Core
             {
                 result.Append("      <unit name=\"" + unit.Name + "\">\n");
 
-                // Only equipped options are written, each with its replacement when one has been
-                // applied.
+                // Equipped options are written, and options whose replacement has been applied,
+                // each with that replacement as an attribute.
                 foreach (EquipmentOption item in unit.Equipment)
                 {
-                    if (item.Equipped)
+                    if (item.Equipped || item.ReplacementApplied)
                     {
-                        result.Append("        <option name=\"" + item.Equipment.Name + "\">\n");
+                        result.Append("        <option name=\"" + item.Equipment.Name + "\"");
                         if (item.ReplacementApplied)
                         {
-                            result.Append("          <replacement>" + item.Replacement.Equipment.Name + "</replacement>\n");
+                            result.Append(" replacement=\"" + item.Replacement.Equipment.Name + "\"");
                         }
-                        result.Append("        </option>\n");
+                        result.Append("/>\n");
                     }
                 }
 

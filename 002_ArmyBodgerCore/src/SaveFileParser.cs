@@ -25,7 +25,11 @@ namespace ArmyBodger.Core
                 Entry entry = armyBook.AvailableEntries[entryName].CreateDefaultEntry();
                 entry.Units.Clear();
 
-                // Get upgrades
+                // Get upgrades: only those named in the file are applied
+                foreach (Upgrade upgrade in entry.Upgrades)
+                {
+                    upgrade.Applied = false;
+                }
                 foreach (XElement upgradeElement in
                     entryElement.XPathSelectElements("upgrade"))
                 {
@@ -63,7 +67,12 @@ namespace ArmyBodger.Core
                             // its cost.
                             Unit selectedUnit = possibleUnit.Copy(entry);
 
-                            // Highlight its chosen options
+                            // Highlight its chosen options: only those named in the file are
+                            // equipped
+                            foreach (EquipmentOption option in selectedUnit.Equipment)
+                            {
+                                option.Equipped = false;
+                            }
                             foreach (XElement optionElement in
                                 unitElement.XPathSelectElements("option"))
                             {
@@ -71,20 +80,17 @@ namespace ArmyBodger.Core
 
                                 foreach (EquipmentOption option in selectedUnit.Equipment)
                                 {
-                                    // Options named in the file are equipped, but options left out
-                                    // keep their default Equipped state.
+                                    // The named option is equipped, or given its replacement
+                                    // when the file names one.
                                     if (option.Equipment.Name == optionName)
                                     {
                                         option.Equipped = true;
-                                    }
 
-                                    // A replacement attribute is applied to every option of the
-                                    // unit, not just the named one, and an option without that
-                                    // replacement ends up re-equipped.
-                                    if (optionElement.Attribute("replacement") != null)
-                                    {
-                                        option.EquipReplacement(
-                                            optionElement.Attribute("replacement").Value);
+                                        if (optionElement.Attribute("replacement") != null)
+                                        {
+                                            option.EquipReplacement(
+                                                optionElement.Attribute("replacement").Value);
+                                        }
                                     }
                                 }
                             }

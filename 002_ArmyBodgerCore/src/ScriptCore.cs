@@ -25,6 +25,7 @@ namespace ArmyBodger.Core
             // can call back into it.
             AddVariable("Core", this);
             AddVariable("py", engine);
+            AddVariable("MessageBox", IronPython.Runtime.Types.DynamicHelpers.GetPythonTypeFromType(typeof(MessageBox)));
             Execute("import sys");
         }
 
@@ -68,7 +69,7 @@ namespace ArmyBodger.Core
         /// Returns null both when the script fails and when its result is null, so callers cannot
         /// tell them apart.
         /// </summary>
-        public object Execute(string script)
+        public dynamic Execute(string script)
         {
             try
             {
@@ -101,8 +102,8 @@ namespace ArmyBodger.Core
             {
                 var exception = (Microsoft.Scripting.SyntaxErrorException)ex;
                 AddVariable("__errorMessage", "Python error in function \"" + script + "\", Line " + exception.Line + ": " + ex.Message);
-                // The dialog is raised by running Python, so MessageBox must already be defined in
-                // the scope.
+                // The dialog is raised by running Python, through the MessageBox that the
+                // constructor put into the scope.
                 Execute("MessageBox.Show(__errorMessage)");
             }
             else

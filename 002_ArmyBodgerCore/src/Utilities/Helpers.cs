@@ -2,9 +2,9 @@ using System;
 
 namespace ArmyBodger.Core.Utilities
 {
-    public class Helpers
+    public static class Helpers
     {
-        public static string ConvertToSentenceCase(string source)
+        public static string ConvertToSentenceCase(this string source)
         {
             // Throws on a null or empty source; only the first character is upper-cased, so "add"
             // becomes "Add".
