@@ -12,10 +12,10 @@ namespace ArmyBodger.UI
 
         public void UpdateTable(GameSystemCollection systems)
         {
-            // Rebinding swaps the grid's rows; rows are then resized so tall icon images show
-            // whole.
+            // Rebinding swaps the grid's rows; every row, shown or not, is then resized so tall
+            // icon images show whole.
             gameSystemBindingSource.DataSource = systems;
-            dataGridViewGameSystems.AutoResizeRows(DataGridViewAutoSizeRowsMode.DisplayedCells);
+            dataGridViewGameSystems.AutoResizeRows(DataGridViewAutoSizeRowsMode.AllCells);
         }
     }
 }

@@ -219,7 +219,7 @@ namespace ArmyBodger.UI
                 tbrush = titleBrush;
             }
 
-            // These brushes and the pen are created on every paint and are never disposed.
+            // The gradient brush and the pen are created on every paint and disposed at its end.
             LinearGradientBrush brush = new LinearGradientBrush(this.ClientRectangle,
                     fromColour, toColour, 90.0f);
 
@@ -272,6 +272,9 @@ namespace ArmyBodger.UI
                 if (!string.IsNullOrEmpty(ErrorMessage))
                     e.Graphics.DrawString(ErrorMessage, titleFont, Brushes.Red, 5, 2);
             }
+
+            brush.Dispose();
+            b1.Dispose();
         }
 
         public bool TotalItem { get; set; }

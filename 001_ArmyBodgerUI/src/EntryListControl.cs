@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
+using System.Security;
 using System.Text;
 using System.Windows.Forms;
 using x = ArmyBodger.Core;
@@ -127,10 +129,10 @@ namespace ArmyBodger.UI
             var sb = new StringBuilder();
             sb.Append("<?xml version=\"1.0\" encoding=\"utf-8\" ?>\n");
             sb.Append("<list>\n");
-            // The header values are appended as given, without XML escaping, so characters such as
-            // & or < in these names go into the output unchanged.
-            sb.Append("  <gameSystem>" + BodgerForm.MainForm.CurrentArmyBook.Header.GameSystem + "</gameSystem>\n");
-            sb.Append("  <armyBook>" + BodgerForm.MainForm.CurrentArmyBook.Header.Name + "</armyBook>\n");
+            // The header values are escaped, so characters such as & or < in these names read
+            // back as they were.
+            sb.Append("  <gameSystem>" + SecurityElement.Escape(BodgerForm.MainForm.CurrentArmyBook.Header.GameSystem) + "</gameSystem>\n");
+            sb.Append("  <armyBook>" + SecurityElement.Escape(BodgerForm.MainForm.CurrentArmyBook.Header.Name) + "</armyBook>\n");
             foreach (Entry entry in GetEntries())
             {
                 sb.Append(entry.ToXml());
@@ -151,8 +153,18 @@ namespace ArmyBodger.UI
             {
                 rendering = true;
                 // Every child control is removed and added back in category order, so item rows
-                // keep their own Height while Top is set again from a running offset.
+                // keep their own Height while Top is set again from a running offset. The rows
+                // that are not items (the old headers and total, and a removed entry) are disposed.
+                List<Control> oldRows = new List<Control>();
+                foreach (Control ctl in this.Controls)
+                {
+                    if (!items.Contains(ctl as EntryItem)) oldRows.Add(ctl);
+                }
                 this.Controls.Clear();
+                foreach (Control ctl in oldRows)
+                {
+                    ctl.Dispose();
+                }
                 int top = 0;
                 foreach (string cat in categories)
                 {
@@ -306,8 +318,12 @@ namespace ArmyBodger.UI
 
         public void Clear()
         {
-            // Controls are cleared before Render, so GetEntries returns nothing until the new
-            // render finishes and the total row reads 0 pts.
+            // Controls are disposed, which takes them off the panel, before Render, so GetEntries
+            // returns nothing until the new render finishes and the total row reads 0 pts.
+            foreach (Control ctl in new List<Control>(this.Controls.OfType<Control>()))
+            {
+                ctl.Dispose();
+            }
             this.Controls.Clear();
             this.Items.Clear();
             this.categories.Clear();

@@ -791,7 +791,8 @@ namespace ArmyBodger.UI
                 panelContents.Controls.Add(label);
             }
 
-            panelContents.VerticalScroll.Value = lastEquipmentOptionVerticalScrollAmount;
+            // A shorter list than before scrolls no further than its own end.
+            panelContents.VerticalScroll.Value = Math.Min(lastEquipmentOptionVerticalScrollAmount, panelContents.VerticalScroll.Maximum);
 
             updating = false;
         }
@@ -1059,10 +1060,10 @@ namespace ArmyBodger.UI
 
                             if (option.Replacement.Equipment.Name != replacement.Equipment.Name)
                             {
-                                if (!String.IsNullOrEmpty(option.OnEquipEvent))
+                                if (!String.IsNullOrEmpty(replacement.OnEquipEvent))
                                 {
-                                    bool onEquipCallResult = ScriptCore.Instance.Execute(option.OnEquipEvent);
-                                    if (!onEquipCallResult)
+                                    dynamic onEquipCallResult = ScriptCore.Instance.Execute(replacement.OnEquipEvent);
+                                    if (onEquipCallResult is bool && onEquipCallResult == false)
                                     {
                                         PopulatePanel();
 
@@ -1190,9 +1191,9 @@ namespace ArmyBodger.UI
             // The label holds the primary unit's name whenever this button is enabled.
             currentEntry.Entry.AddUnit(labelPrimaryUnit.Text);
 
-            // Refreshes the "+" and "-" states against the new count before the entry and total
-            // are refreshed.
-            PopulateUnitOptions();
+            // Rebuilds the panel, the "+" and "-" states and the spinners, against the new count
+            // before the entry and total are refreshed.
+            PopulatePanel();
 
             currentEntry.Refresh();
 
@@ -1234,7 +1235,7 @@ namespace ArmyBodger.UI
 
             currentEntry.Refresh();
 
-            PopulateUnitOptions();
+            PopulatePanel();
 
             BodgerForm.MainForm.GetListControl().UpdateTotal();
         }
@@ -1252,10 +1253,11 @@ namespace ArmyBodger.UI
 
             currentEntry.Refresh();
 
-            // PopulatePanel rebuilds the add/remove list and selects its first item, so the button
-            // states are then set again for the unit just added.
+            // PopulatePanel rebuilds the add/remove list and selects its first item, so the unit
+            // just added is selected again and the button states are set for it.
             PopulatePanel();
 
+            comboBoxAddUnits.SelectedItem = unitToAdd;
             UpdateAddRemoveButtonStatus(unitToAdd);
 
             BodgerForm.MainForm.GetListControl().UpdateTotal();
@@ -1295,8 +1297,8 @@ namespace ArmyBodger.UI
 
             PopulatePanel();
 
-            // Button states are set for the unit that was removed rather than for the item
-            // PopulatePanel selected.
+            // The unit that was removed is selected again, and the button states are set for it.
+            comboBoxAddUnits.SelectedItem = unitToRemove;
             UpdateAddRemoveButtonStatus(unitToRemove);
 
             BodgerForm.MainForm.GetListControl().UpdateTotal();

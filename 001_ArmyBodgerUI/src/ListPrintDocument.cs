@@ -17,7 +17,7 @@ namespace ArmyBodger.UI
         {
             get { return entries; }
             // Groups entries by category name in sorted order while keeping their original order
-            // within each category; PrintList bypasses this by assigning the field directly.
+            // within each category; PrintList sets its entries through here too.
             set
             {
                 // sort them by category
@@ -59,7 +59,7 @@ namespace ArmyBodger.UI
         public void PrintList(ArmyBook armyBook, EntryCollection entries)
         {
             this.armyBook = armyBook;
-            this.entries = entries;
+            Entries = entries;
             currentEntryIndex = 0;
             page = 0;
             Print();
@@ -121,12 +121,13 @@ namespace ArmyBodger.UI
                 top += standardHeight;
                 e.Graphics.DrawLine(Pens.DarkGray, left, top, right, top);
                 top += 5;
-                // Breaks when another name line and description line would reach the bottom
-                // margin; the next page resumes at the entry after this one.
-                if (top + entryHeight + standardHeight >= e.MarginBounds.Bottom)
+                // Breaks when another entry follows and its name line and description line, with
+                // the heading of a new category, would reach the bottom margin; the next page
+                // resumes at the entry after this one.
+                int headingHeight = i + 1 < entries.Count && !printedCategory.Contains(entries[i + 1].Category) ? 2 * subTitleHeight + 5 : 0;
+                if (i + 1 < entries.Count && top + headingHeight + entryHeight + standardHeight >= e.MarginBounds.Bottom)
                 {
                     printingMorePages = true;
-                    top = e.MarginBounds.Top;
                     currentEntryIndex = i + 1;
                     break;
                 }
@@ -137,6 +138,13 @@ namespace ArmyBodger.UI
             if (printingMorePages)
             {
                 e.HasMorePages = true;
+            }
+            else
+            {
+                // After the last page a further print of this document, such as the preview's
+                // print, starts again from page 1 and the first entry.
+                currentEntryIndex = 0;
+                page = 0;
             }
         }
     }

@@ -384,7 +384,7 @@ namespace ArmyBodger.Core
 			// found are left out of the list rather than failing the unit.
 			foreach (var archetypeElement in unitElement.XPathSelectElements("equipment/archetype"))
 			{
-				archetypeName = archetypeElement.Attribute("name").Value;
+				archetypeName = (string)archetypeElement.Attribute("name");
 				archetypeEquipmentOptionsCollection = new EquipmentOptionCollection();
 
 				if (archetypeName != null)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security;
 using System.Text;
 
 namespace ArmyBodger.Core
@@ -151,11 +152,13 @@ namespace ArmyBodger.Core
         public bool AddUnit(String name)
         {
             bool found = false;
+            Unit unit = null;
             foreach (Unit candidate in PossibleUnits)
             {
                 if (candidate.Name == name && candidate.IsAddPermitted(this))
                 {
                     found = true;
+                    unit = candidate;
                     break;
                 }
             }
@@ -165,10 +168,7 @@ namespace ArmyBodger.Core
                 return false;
             }
 
-            // Takes the first possible model of the name, which may differ from the one that
-            // passed the permission check when names repeat.
-            Unit unit = PossibleUnits.GetUnitsByName(name)[0];
-
+            // The possible model that passed the permission check is the one added.
             if (unit.Replaces == null || unit.Replaces.Length == 0)
             {
                 Units.Add(unit.Copy(this));
@@ -192,8 +192,7 @@ namespace ArmyBodger.Core
         }
 
         /// <summary>
-        /// The copies' offsets stay at zero, so Cost on a copy leaves out CostOffset and
-        /// WargearCostOffset.
+        /// The copy keeps CostOffset and WargearCostOffset, so it costs what the source does.
         /// </summary>
         public Entry Copy()
         {
@@ -208,6 +207,8 @@ namespace ArmyBodger.Core
             result.Category = source.Category;
             result.IsSpecial = source.IsSpecial;
             result.OnAddEvent = source.OnAddEvent;
+            result.CostOffset = source.CostOffset;
+            result.WargearCostOffset = source.WargearCostOffset;
 
             foreach (Upgrade upgrade in source.Upgrades)
             {
@@ -382,9 +383,11 @@ namespace ArmyBodger.Core
                 }
 
 
-                // Drops the trailing comma. With no models this removes the last character of an
-                // empty builder and throws.
-                result.Remove(result.Length - 1, 1);
+                // Drops the trailing comma; with no models there is none.
+                if (result.Length > 0)
+                {
+                    result.Remove(result.Length - 1, 1);
+                }
 
                 result.Append(" (");
 
@@ -415,34 +418,34 @@ namespace ArmyBodger.Core
         }
 
         /// <summary>
-        /// Writes the entry as an XML fragment indented for nesting. Values go in unescaped, and
-        /// tag values sit in CDATA sections.
+        /// Writes the entry as an XML fragment indented for nesting. Names are escaped, and tag
+        /// values sit in CDATA sections, a "]]>" in them split across two sections.
         /// </summary>
         public String ToXml()
         {
             StringBuilder result = new StringBuilder();
 
-            result.Append("  <entry name=\"" + Name + "\" category=\"" + Category + "\">\n");
+            result.Append("  <entry name=\"" + SecurityElement.Escape(Name) + "\" category=\"" + SecurityElement.Escape(Category) + "\">\n");
             
             foreach (Upgrade upgrade in Upgrades)
             {
                 if (upgrade.Applied)
                 {
-                    result.Append("    <upgrade name=\"" + upgrade.Equipment.Name + "\"/>\n");
+                    result.Append("    <upgrade name=\"" + SecurityElement.Escape(upgrade.Equipment.Name) + "\"/>\n");
                 }
             }
 
             result.Append("    <tags>\n");
             foreach (String key in Tags.Keys)
             {
-                result.Append("      <tag name=\"" + key + "\"><![CDATA[" + Tags[key] + "]]></tag>\n");
+                result.Append("      <tag name=\"" + SecurityElement.Escape(key) + "\"><![CDATA[" + (Tags[key] ?? "").Replace("]]>", "]]]]><![CDATA[>") + "]]></tag>\n");
             }
             result.Append("    </tags>\n");
 
             result.Append("    <units>\n");
             foreach (Unit unit in Units)
             {
-                result.Append("      <unit name=\"" + unit.Name + "\">\n");
+                result.Append("      <unit name=\"" + SecurityElement.Escape(unit.Name) + "\">\n");
 
                 // Equipped options are written, and options whose replacement has been applied,
                 // each with that replacement as an attribute.
@@ -450,10 +453,10 @@ namespace ArmyBodger.Core
                 {
                     if (item.Equipped || item.ReplacementApplied)
                     {
-                        result.Append("        <option name=\"" + item.Equipment.Name + "\"");
+                        result.Append("        <option name=\"" + SecurityElement.Escape(item.Equipment.Name) + "\"");
                         if (item.ReplacementApplied)
                         {
-                            result.Append(" replacement=\"" + item.Replacement.Equipment.Name + "\"");
+                            result.Append(" replacement=\"" + SecurityElement.Escape(item.Replacement.Equipment.Name) + "\"");
                         }
                         result.Append("/>\n");
                     }

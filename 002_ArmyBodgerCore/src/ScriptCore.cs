@@ -104,12 +104,29 @@ namespace ArmyBodger.Core
                 AddVariable("__errorMessage", "Python error in function \"" + script + "\", Line " + exception.Line + ": " + ex.Message);
                 // The dialog is raised by running Python, through the MessageBox that the
                 // constructor put into the scope.
-                Execute("MessageBox.Show(__errorMessage)");
+                ShowErrorMessage();
             }
             else
             {
                 AddVariable("__errorMessage", "Python error in function \"" + script + "\": " + ex.Message);
-                Execute("MessageBox.Show(__errorMessage)");
+                ShowErrorMessage();
+            }
+        }
+
+        /// <summary>
+        /// Runs the dialog script on the engine itself, not through Execute, so a scope whose
+        /// MessageBox fails falls back to the plain dialog instead of reporting that failure again
+        /// without end.
+        /// </summary>
+        private void ShowErrorMessage()
+        {
+            try
+            {
+                engine.Execute("MessageBox.Show(__errorMessage)", scope);
+            }
+            catch
+            {
+                MessageBox.Show(scope.GetVariable<string>("__errorMessage"));
             }
         }
     }

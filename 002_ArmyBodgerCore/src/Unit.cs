@@ -113,12 +113,11 @@ namespace ArmyBodger.Core
         }
 
         /// <summary>
-        /// This compares the current count with Minimum, so it is true even when the count equals
-        /// Minimum.
+        /// Removing is allowed while the count of same-named units in the entry is above Minimum.
         /// </summary>
         public bool IsRemovePermitted(Entry entry)
         {
-            if (entry.Units.GetUnitsByName(this.Name).Count >= this.Minimum)
+            if (entry.Units.GetUnitsByName(this.Name).Count > this.Minimum)
             {
                 return true;
             }

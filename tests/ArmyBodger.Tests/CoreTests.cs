@@ -148,6 +148,13 @@ namespace ArmyBodger.Tests
 
             Assert.Equal(85, warboss.Cost);
             Assert.Equal("1 x Warboss (1 x Power klaw)", warboss.Description);
+
+            // An entry without models still has a description, and the copies keep the offsets.
+            Entry bookBoyz = book.AvailableEntries["Boyz"];
+            Assert.Equal(" (Waaagh banner)", bookBoyz.Description);
+            bookBoyz.CostOffset = 7;
+            bookBoyz.WargearCostOffset = 3;
+            Assert.Equal(40, bookBoyz.CreateDefaultEntry().Cost);
         }
 
         [Fact]
@@ -169,6 +176,10 @@ namespace ArmyBodger.Tests
             Entry noBoyz = book.AvailableEntries["Boyz"].Copy();
             Assert.False(noBoyz.AddUnit("Nob"));
             Assert.Empty(noBoyz.Units);
+
+            // A unit may be removed only while there are more than its minimum.
+            Entry warboss = book.AvailableEntries["Warboss"].CreateDefaultEntry();
+            Assert.Equal((false, true), (warboss.Units[0].IsRemovePermitted(warboss), boyz.Units[0].IsRemovePermitted(boyz)));
         }
     }
 
@@ -189,6 +200,20 @@ namespace ArmyBodger.Tests
                 Assert.Null(core.Execute("NoSuchFunction()"));
                 Assert.Equal(1, core.Execute("len(RecordingMessageBox.shown)"));
                 Assert.Contains("NoSuchFunction", (string)core.Execute("RecordingMessageBox.shown[0]"));
+
+                // A MessageBox that fails too gives way to the plain dialog, closed here.
+                core.Execute("MessageBox = None");
+                bool closed = false;
+                var closer = new System.Windows.Forms.Timer { Interval = 200 };
+                closer.Tick += (sender, e) =>
+                {
+                    closer.Stop();
+                    System.Windows.Forms.Application.OpenForms[System.Windows.Forms.Application.OpenForms.Count - 1].Close();
+                    closed = true;
+                };
+                closer.Start();
+                Assert.Null(core.Execute("NoSuchFunction()"));
+                Assert.True(closed);
             }
             finally
             {

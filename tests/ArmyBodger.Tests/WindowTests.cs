@@ -47,7 +47,10 @@ namespace ArmyBodger.Tests
             Window.AddEntry(form, "Boyz");
             Assert.Equal("A list needs at least one HQ entry", Window.TotalRow(form).ErrorMessage);
 
+            // The rows that a render replaces are disposed.
+            EntryItem oldTotal = Window.TotalRow(form);
             Window.AddEntry(form, "Warboss");
+            Assert.True(oldTotal.IsDisposed);
             Assert.Equal(new[] { "HQ", "Warboss", "Troops", "Boyz", "Total: 90 pts" },
                 list.Controls.OfType<EntryItem>().Select(item => item.Entry == null ? item.Category : item.Entry.Name));
             Assert.Equal("5 x Boy (Waaagh banner)", list.GetEntries()["Boyz"].Description);
@@ -70,6 +73,14 @@ namespace ArmyBodger.Tests
         [Fact]
         public void TheEquipmentPanelAddsAndRemovesUnitsWithinTheirLimits()
         {
+            // A second unit that may join the boyz, after the Nob in the add/remove list.
+            Entry bookBoyz = form.CurrentArmyBook.AvailableEntries["Boyz"];
+            Unit grot = bookBoyz.PossibleUnits.GetUnitsByName("Nob")[0].Copy(bookBoyz);
+            grot.Name = "Grot";
+            grot.Replaces = null;
+            grot.Maximum = 2;
+            bookBoyz.PossibleUnits.Add(grot);
+
             Window.AddEntry(form, "Boyz");
             Window.Click(Window.Row(form, "Boyz"));
             Entry boyz = form.GetListControl().SelectedEntry;
@@ -84,6 +95,7 @@ namespace ArmyBodger.Tests
                 Window.Click(plus);
             }
             Assert.Equal((false, true), (plus.Enabled, minus.Enabled));
+            Assert.Equal(10, Window.Beside<NumericUpDown>(form, "panelContents", "Slugga").Value);
             Window.Click(minus);
             Assert.Equal(9, boyz.Units.Count);
 
@@ -95,6 +107,12 @@ namespace ArmyBodger.Tests
             Window.Click(delete);
             Assert.Equal((9, 0), (boyz.Units.GetUnitsByName("Boy").Count, boyz.Units.GetUnitsByName("Nob").Count));
             Assert.Equal("Total: 54 pts", Window.TotalRow(form).Category);
+
+            // Add and Del go with the unit that the list still shows after the panel is rebuilt.
+            ComboBox units = Window.Find<ComboBox>(form.EquipmentPanel, "comboBoxAddUnits");
+            units.SelectedIndex = 1;
+            Window.Click(add);
+            Assert.Equal(("Grot", true, true), (units.SelectedItem.ToString(), add.Enabled, delete.Enabled));
         }
 
         [Fact]
@@ -149,6 +167,26 @@ namespace ArmyBodger.Tests
             }
             Assert.Equal(2, warboss.NumberOfUnitsEquipped("Bodyguard", "Stikkbombs"));
             Assert.Equal(60 + 3 * 15 + 2 * 15 + 2, warboss.Cost);
+
+            // Two bosses get replacement spinners; with both on big choppas the squig still
+            // refuses a power klaw.
+            warboss.PossibleUnits.GetUnitsByName("Warboss")[0].Maximum = 2;
+            Window.Click(Window.Row(form, "Warboss"));
+            Window.Click(Window.Find<Button>(form.EquipmentPanel, "buttonIncrement"));
+            for (int count = 1; count <= 2; count++)
+            {
+                Window.Beside<NumericUpDown>(form, "panelContents", " - Big choppa").Value = count;
+            }
+            Window.Beside<NumericUpDown>(form, "panelContents", " - Power klaw").Value = 1;
+            Assert.Equal(new[] { "Big choppa", "Big choppa" }, warboss.Units.GetUnitsByName("Warboss").Select(boss => boss.Equipment["Choppa"].Replacement.Equipment.Name));
+
+            // A list scrolled to its end, then the shorter list of another unit.
+            form.ClientSize = new System.Drawing.Size(900, 340);
+            Panel options = Window.Find<Panel>(form.EquipmentPanel, "panelContents");
+            options.VerticalScroll.Value = options.VerticalScroll.Maximum;
+            Window.Click(Window.Beside<CheckBox>(form, "panelUpgrades", "Attack squig"));
+            Window.Find<ComboBox>(form.EquipmentPanel, "comboBoxUnits").SelectedIndex = 1;
+            Assert.Equal(options.VerticalScroll.Maximum, options.VerticalScroll.Value);
         }
 
         [Fact]
@@ -163,6 +201,9 @@ namespace ArmyBodger.Tests
             Window.Click(Window.Find<Button>(form.EquipmentPanel, "buttonAddUnit"));
             Window.Find<ComboBox>(form.EquipmentPanel, "comboBoxUnits").SelectedIndex = 1;
             Window.Click(Window.Beside<CheckBox>(form, "panelContents", "Choppa"));
+            // The boss also gets an option, left off, beside the one that is replaced.
+            Entry bookWarboss = form.CurrentArmyBook.AvailableEntries["Warboss"];
+            bookWarboss.PossibleUnits.GetUnitsByName("Warboss")[0].Equipment.Add(bookWarboss.PossibleUnits.GetUnitsByName("Bodyguard")[0].Equipment["Stikkbombs"].Copy());
             Window.AddEntry(form, "Warboss");
             Window.Click(Window.Row(form, "Warboss"));
             Window.Click(Window.Beside<CheckBox>(form, "panelContents", " - Big choppa"));
@@ -181,6 +222,12 @@ namespace ArmyBodger.Tests
             Assert.Equal(descriptions, list.GetEntries().Select(entry => entry.Description));
             Assert.Equal(total, list.Total);
             Assert.Equal("Waaagh!", list.GetEntries()["Warboss"].GetTag("Warcry"));
+
+            // Names with XML's own characters read back as they were.
+            form.CurrentArmyBook.Header.Name = "Greens & <Skins>";
+            form.SaveList(path);
+            Assert.Null(form.OpenList(path));
+            Assert.Equal(descriptions, list.GetEntries().Select(entry => entry.Description));
         }
 
         [Fact]
@@ -207,14 +254,26 @@ namespace ArmyBodger.Tests
                 Window.AddEntry(form, "Warboss");
                 Window.AddEntry(form, "Boyz");
             }
-            EntryCollection entries = form.GetListControl().GetEntries();
+            // Given with their categories interleaved, the entries print grouped by category.
+            EntryCollection listed = form.GetListControl().GetEntries();
+            var entries = new EntryCollection();
+            for (int index = 0; index < 12; index++)
+            {
+                entries.Add(listed[12 + index]);
+                entries.Add(listed[index]);
+            }
             var document = new PageRecordingDocument { PrintController = new PreviewPrintController() };
 
             document.PrintList(form.CurrentArmyBook, entries);
 
+            Assert.Equal(listed.Select(entry => entry.Category), document.Entries.Select(entry => entry.Category));
             Assert.Equal(2, ((PreviewPrintController)document.PrintController).GetPreviewPageInfo().Length);
             Assert.Equal(0, document.FirstEntries[0]);
             Assert.InRange(document.FirstEntries[1], 1, entries.Count - 1);
+
+            // Printed again, as from the preview, the document starts again at its first page.
+            document.Print();
+            Assert.Equal(new[] { 0, document.FirstEntries[1] }, document.FirstEntries.Skip(2));
         }
 
         /// <summary>
