@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.Linq;
 using System.Security;
 using System.Text;
 using System.Windows.Forms;
@@ -318,13 +317,9 @@ namespace ArmyBodger.UI
 
         public void Clear()
         {
-            // Controls are disposed, which takes them off the panel, before Render, so GetEntries
-            // returns nothing until the new render finishes and the total row reads 0 pts.
-            foreach (Control ctl in new List<Control>(this.Controls.OfType<Control>()))
-            {
-                ctl.Dispose();
-            }
-            this.Controls.Clear();
+            // With no items left, Render takes every row off the panel and disposes it, so
+            // GetEntries returns nothing until the new render finishes and the total row reads 0
+            // pts.
             this.Items.Clear();
             this.categories.Clear();
             Render();

@@ -151,19 +151,17 @@ namespace ArmyBodger.Core
         /// </summary>
         public bool AddUnit(String name)
         {
-            bool found = false;
             Unit unit = null;
             foreach (Unit candidate in PossibleUnits)
             {
                 if (candidate.Name == name && candidate.IsAddPermitted(this))
                 {
-                    found = true;
                     unit = candidate;
                     break;
                 }
             }
 
-            if (!found)
+            if (unit == null)
             {
                 return false;
             }
