@@ -45,12 +45,12 @@ namespace ArmyBodger.Core
 
 			try
 			{
-				Directory.CreateDirectory(tempDirectory + "/" + file.Substring(0, file.IndexOf("/")));
+				Directory.CreateDirectory(tempDirectory + "/" + gameSystemName);
 				Directory.CreateDirectory(extractPath);
 
-				using (Ionic.Zip.ZipFile zippy = Ionic.Zip.ZipFile.Read(fileFullPath))
+				using (Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(fileFullPath))
 				{
-					zippy.ExtractAll(extractPath, Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
+					zip.ExtractAll(extractPath, Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
 				}
 			}
 			catch (Exception ex)

@@ -130,13 +130,13 @@ namespace ArmyBodger.Core
         {
             Entry result = this.Copy();
 
-            foreach (Unit poss in PossibleUnits)
+            foreach (Unit possibleUnit in PossibleUnits)
             {
-                if (poss.InitialQuantity > 0)
+                if (possibleUnit.InitialQuantity > 0)
                 {
-                    for (int i = 0; i < poss.InitialQuantity; i++)
+                    for (int i = 0; i < possibleUnit.InitialQuantity; i++)
                     {
-                        result.Units.Add(poss.Copy(result));
+                        result.Units.Add(possibleUnit.Copy(result));
                     }
                 }
             }
