@@ -88,8 +88,6 @@ namespace ArmyBodger.Core
         }
         public void SetOutputStream(Stream output)
         {
-            // sys is fetched but not used; output is redirected through the runtime IO below.
-            dynamic sys = scope.GetVariable("sys");
             var runtime = scope.Engine.Runtime;
             runtime.IO.SetOutput(output, new StreamWriter(output));
         }

@@ -38,7 +38,7 @@ namespace ArmyBodger.Core
 
             foreach (Unit unit in source)
             {
-                output.Add(unit.Copy((Entry)null));
+                output.Add(unit.Copy(null));
             }
 
             return output;
