@@ -5,8 +5,6 @@ using System.Drawing;
 using System.Security;
 using System.Text;
 using System.Windows.Forms;
-using x = ArmyBodger.Core;
-
 using ArmyBodger.Core;
 
 namespace ArmyBodger.UI
@@ -54,10 +52,10 @@ namespace ArmyBodger.UI
         {
             if (Form != null && Form.CurrentArmyBook != null)
             {
-                var a = Form.CurrentArmyBook;
+                var armyBook = Form.CurrentArmyBook;
                 // The game system is looked up by the name stored in the army book header. The
                 // check script runs only when that system defines a ListCheckEvent.
-                GameSystem gs = Form.GameSystems[a.Header.GameSystem];
+                GameSystem gs = Form.GameSystems[armyBook.Header.GameSystem];
                 if (!string.IsNullOrEmpty(gs.Header.ListCheckEvent))
                 {
                     ScriptCore.Execute(gs.Header.ListCheckEvent);
@@ -78,9 +76,9 @@ namespace ArmyBodger.UI
         {
             // Keeps every row, the headers included, at the panel's width after a resize, without
             // rebuilding the list.
-            foreach (var ctl in this.Controls)
+            foreach (Control ctl in this.Controls)
             {
-                ((Control)ctl).Width = this.Width;
+                ctl.Width = this.Width;
             }
         }
 
@@ -241,9 +239,9 @@ namespace ArmyBodger.UI
             get
             {
                 int total = 0;
-                foreach (Entry e in GetEntries())
+                foreach (Entry entry in GetEntries())
                 {
-                    total += e.Cost;
+                    total += entry.Cost;
                 }
                 return total;
             }
@@ -305,9 +303,9 @@ namespace ArmyBodger.UI
                 categories.Add(entry.Category);
                 categories.Sort();
             }
-            var i = new EntryItem(entry);
-            i.Category = entry.Category;
-            items.Add(i);
+            var item = new EntryItem(entry);
+            item.Category = entry.Category;
+            items.Add(item);
             // As in RemoveEntry, the list is rendered before the check so the script sees the new
             // entry among the controls.
             Render();
@@ -332,22 +330,22 @@ namespace ArmyBodger.UI
 
         public EntryCollection GetEntries()
         {
-            x.EntryCollection e = new EntryCollection();
+            EntryCollection entries = new EntryCollection();
             // Entries are read from the panel's child controls, not from items, so only what the
             // last Render placed on screen counts here. Header and total rows carry a null Entry
             // and are skipped, as are entries with an empty name.
-            foreach (var c in this.Controls)
+            foreach (var control in this.Controls)
             {
-                if (c is EntryItem)
+                if (control is EntryItem)
                 {
-                    var ei = (EntryItem)c;
-                    if (ei.Entry != null && !string.IsNullOrEmpty(ei.Entry.Name))
+                    var item = (EntryItem)control;
+                    if (item.Entry != null && !string.IsNullOrEmpty(item.Entry.Name))
                     {
-                        e.Add(ei.Entry);
+                        entries.Add(item.Entry);
                     }
                 }
             }
-            return e;
+            return entries;
         }
         protected override void OnPaint(PaintEventArgs e)
         {
