@@ -57,20 +57,20 @@ namespace ArmyBodger.UI
                         // Parent is assumed to be an EntryListControl; selecting a row clears the
                         // selection on every other row in that list and then reports the change
                         // once.
-                        EntryListControl ent = (EntryListControl)Parent;
+                        EntryListControl listControl = (EntryListControl)Parent;
 
-                        foreach (EntryItem i in ent.Items)
+                        foreach (EntryItem item in listControl.Items)
                         {
-                            if (i != this)
+                            if (item != this)
                             {
                                 // The sibling's backing field is written directly so that its
                                 // setter does not run and report another selection change.
-                                i.selected = false;
-                                i.SetButtonStates();
+                                item.selected = false;
+                                item.SetButtonStates();
                             }
                             
                         }
-                        ent.OnSelectionChange(this);
+                        listControl.OnSelectionChange(this);
                     }
                 }
 
@@ -102,8 +102,8 @@ namespace ArmyBodger.UI
 
                         // PossibleUnits can list the same unit name more than once, so a name is
                         // added to the dropdown only the first time it appears.
-                        foreach (Unit i in addUnitComboBox.Items)
-                            if (i.Name == item.Name)
+                        foreach (Unit addedUnit in addUnitComboBox.Items)
+                            if (addedUnit.Name == item.Name)
                             {
                                 alreadyAdded = true;
                                 break;
@@ -156,18 +156,18 @@ namespace ArmyBodger.UI
                 if (addUnitComboBox.SelectedIndex != -1)
                 {
                     Unit unit = (Unit)addUnitComboBox.SelectedItem;
-                    UnitCollection col = Entry.Units.GetUnitsByName(unit.Name);
+                    UnitCollection units = Entry.Units.GetUnitsByName(unit.Name);
 
-                    if (col.Count == 0)
+                    if (units.Count == 0)
                     {
                         addUnitButton.Enabled = true;
                         removeUnitButton.Enabled = false;
                     }
                     else
                     {
-                        if (col.Count < unit.Maximum)
+                        if (units.Count < unit.Maximum)
                             addUnitButton.Enabled = true;
-                        if (col.Count > unit.Minimum)
+                        if (units.Count > unit.Minimum)
                             removeUnitButton.Enabled = true;
                     }
                 }
@@ -178,14 +178,15 @@ namespace ArmyBodger.UI
                 {
                     decrementButton.Enabled = incrementButton.Enabled = false;
                 }
-                else if (primary != "")
+                else
                 {
-                    UnitCollection primUnit = Entry.Units.GetUnitsByName(primary);
+                    UnitCollection primaryUnits = Entry.Units.GetUnitsByName(primary);
 
-                    // primUnit[0] assumes GetPrimary named a unit that is present in Entry.Units;
-                    // if none of that name is present this indexer is read on an empty collection.
-                    incrementButton.Enabled = primUnit.Count < primUnit[0].Maximum; // Enable if we haven't reached maximum quantity.
-                    decrementButton.Enabled = primUnit.Count > primUnit[0].Minimum; // Enable if we haven't reached minimum quantity.
+                    // primaryUnits[0] assumes GetPrimary named a unit that is present in
+                    // Entry.Units; if none of that name is present this indexer is read on an
+                    // empty collection.
+                    incrementButton.Enabled = primaryUnits.Count < primaryUnits[0].Maximum; // Enable if we haven't reached maximum quantity.
+                    decrementButton.Enabled = primaryUnits.Count > primaryUnits[0].Minimum; // Enable if we haven't reached minimum quantity.
                 }
 
                 bool buttonVisibility = false;
@@ -208,35 +209,32 @@ namespace ArmyBodger.UI
 
             Color fromColour = fromColor;
             Color toColour = toColor;
-            Brush tbrush = titleBrush;
 
             // if we're selected, we want to have a cool gradient
             if (Selected && Entry != null)
             {
                 fromColour = Color.Yellow;
                 toColour = Color.Tomato;
-
-                tbrush = titleBrush;
             }
 
             // The gradient brush and the pen are created on every paint and disposed at its end.
             LinearGradientBrush brush = new LinearGradientBrush(this.ClientRectangle,
                     fromColour, toColour, 90.0f);
 
-            Pen b1 = new Pen(fromColor);
+            Pen borderPen = new Pen(fromColor);
 
             e.Graphics.FillRectangle(brush, this.ClientRectangle);
-            e.Graphics.DrawRectangle(b1, new Rectangle(0, 0, this.Width - 1, this.Height - 1));
+            e.Graphics.DrawRectangle(borderPen, new Rectangle(0, 0, this.Width - 1, this.Height - 1));
 
             if (Entry == null && !TotalItem)
             {
                 // we're a category.
-                e.Graphics.DrawString(Category, titleFont, tbrush, 2, 2);
+                e.Graphics.DrawString(Category, titleFont, titleBrush, 2, 2);
             }
             else if (Entry != null && !TotalItem)
             {
                 // Draw the title and size first, aligned to left.
-                e.Graphics.DrawString(Entry.Name, titleFont, tbrush, 36, 2);
+                e.Graphics.DrawString(Entry.Name, titleFont, titleBrush, 36, 2);
 
                 // Determine where we should draw the point cost.
 
@@ -249,8 +247,8 @@ namespace ArmyBodger.UI
 
                 costleft = Width - costleft;
 
-                e.Graphics.DrawString(Entry.Cost + "pts", titleFont, tbrush, costleft - 20, 2);
-                e.Graphics.DrawString(Entry.Description, subTitleFont, tbrush, 2, 20);
+                e.Graphics.DrawString(Entry.Cost + "pts", titleFont, titleBrush, costleft - 20, 2);
+                e.Graphics.DrawString(Entry.Description, subTitleFont, titleBrush, 2, 20);
 
                 // The dark and white lines one pixel apart draw an etched divider 70 pixels in
                 // from the right edge.
@@ -274,7 +272,7 @@ namespace ArmyBodger.UI
             }
 
             brush.Dispose();
-            b1.Dispose();
+            borderPen.Dispose();
         }
 
         public bool TotalItem { get; set; }
@@ -301,22 +299,16 @@ namespace ArmyBodger.UI
         {
             Upgrade toAdd = (Upgrade)upgradesComboBox.SelectedItem;
 
-            bool doThing = true;
-
             // If the upgrade has an OnUpgradeEvent script, it runs before the upgrade is marked
-            // applied. doThing is never set to false, so the upgrade is always applied after the
-            // script runs.
+            // applied; whatever the script returns, the upgrade is then applied.
             if (toAdd.OnUpgradeEvent != null && toAdd.OnUpgradeEvent.Length > 0)
             {
                 ScriptCore.Instance.Execute(toAdd.OnUpgradeEvent);
             }
 
-            if (doThing)
-            {
-                toAdd.Applied = true;
-                SetButtonStates();
-                ((EntryListControl)Parent).Render();
-            }
+            toAdd.Applied = true;
+            SetButtonStates();
+            ((EntryListControl)Parent).Render();
         }
 
         void upgradesComboBox_SelectedIndexChanged(object sender, EventArgs e)
@@ -371,11 +363,11 @@ namespace ArmyBodger.UI
 
             Unit current = null;
 
-            foreach (Unit u in Entry.Units)
+            foreach (Unit unit in Entry.Units)
             {
-                if (u.Name == unitToRemove.Name)
+                if (unit.Name == unitToRemove.Name)
                 {
-                    current = u;
+                    current = unit;
                     break;
                 }
             }
@@ -403,19 +395,19 @@ namespace ArmyBodger.UI
             addUnitButton.Enabled = false;
             removeUnitButton.Enabled = true;
 
-            UnitCollection col = Entry.Units.GetUnitsByName(unitToAdd.Name);
+            UnitCollection units = Entry.Units.GetUnitsByName(unitToAdd.Name);
 
-            if (col.Count == 0)
+            if (units.Count == 0)
             {
                 addUnitButton.Enabled = true;
             }
-            else if (col.Count < unitToAdd.Maximum)
+            else if (units.Count < unitToAdd.Maximum)
             {
                 addUnitButton.Enabled = true;
             }
 
             // Remove is disabled when the unit is absent or when its count is exactly at Minimum.
-            if (col.Count == 0 || col.Count == unitToAdd.Minimum)
+            if (units.Count == 0 || units.Count == unitToAdd.Minimum)
                 removeUnitButton.Enabled = false;
         }
 
@@ -434,11 +426,11 @@ namespace ArmyBodger.UI
             {
                 Unit current = null;
 
-                foreach (Unit u in Entry.Units)
+                foreach (Unit unit in Entry.Units)
                 {
-                    if (u.Name == primary)
+                    if (unit.Name == primary)
                     {
-                        current = u;
+                        current = unit;
                         break;
                     }
                 }
@@ -517,7 +509,7 @@ namespace ArmyBodger.UI
                 removeUnitButton.Width = 28;
                 removeUnitButton.Height = 16;
                 removeUnitButton.Top = 2;
-                removeUnitButton.Left = addUnitButton.Left + 28;
+                removeUnitButton.Left = addUnitButton.Left + addUnitButton.Width;
                 removeUnitButton.Anchor = AnchorStyles.Top | AnchorStyles.Right;
                 removeUnitButton.Click += new EventHandler(removeUnitButton_Click);
 
