@@ -17,10 +17,10 @@ namespace ArmyBodger.UI
         private Panel panelContents;
         private ComboBox comboBoxUnits;
         private Panel panelUpgrades;
-        private Label label2;
-        private HeaderPanel headerPanel1;
-        private HeaderPanel headerPanel2;
-        private HeaderPanel headerPanel3;
+        private Label labelUnit;
+        private HeaderPanel headerPanelUpgrades;
+        private HeaderPanel headerPanelEquipment;
+        private HeaderPanel headerPanelUnits;
         private ComboBox comboBoxAddUnits;
         private Button buttonAddUnit;
         private Button buttonDelUnit;
@@ -62,16 +62,16 @@ namespace ArmyBodger.UI
             this.panelContents = new System.Windows.Forms.Panel();
             this.comboBoxUnits = new System.Windows.Forms.ComboBox();
             this.panelUpgrades = new System.Windows.Forms.Panel();
-            this.label2 = new System.Windows.Forms.Label();
+            this.labelUnit = new System.Windows.Forms.Label();
             this.comboBoxAddUnits = new System.Windows.Forms.ComboBox();
             this.buttonAddUnit = new System.Windows.Forms.Button();
             this.buttonDelUnit = new System.Windows.Forms.Button();
             this.labelPrimaryUnit = new System.Windows.Forms.Label();
             this.buttonIncrement = new System.Windows.Forms.Button();
             this.buttonDecrement = new System.Windows.Forms.Button();
-            this.headerPanel3 = new ArmyBodger.UI.HeaderPanel();
-            this.headerPanel2 = new ArmyBodger.UI.HeaderPanel();
-            this.headerPanel1 = new ArmyBodger.UI.HeaderPanel();
+            this.headerPanelUnits = new ArmyBodger.UI.HeaderPanel();
+            this.headerPanelEquipment = new ArmyBodger.UI.HeaderPanel();
+            this.headerPanelUpgrades = new ArmyBodger.UI.HeaderPanel();
             this.headerPanel = new ArmyBodger.UI.HeaderPanel();
             this.SuspendLayout();
             // 
@@ -108,15 +108,15 @@ namespace ArmyBodger.UI
             this.panelUpgrades.Size = new System.Drawing.Size(266, 93);
             this.panelUpgrades.TabIndex = 4;
             // 
-            // label2
+            // labelUnit
             // 
-            this.label2.AutoSize = true;
-            this.label2.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.label2.Location = new System.Drawing.Point(3, 234);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(34, 13);
-            this.label2.TabIndex = 5;
-            this.label2.Text = "Unit:";
+            this.labelUnit.AutoSize = true;
+            this.labelUnit.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelUnit.Location = new System.Drawing.Point(3, 234);
+            this.labelUnit.Name = "labelUnit";
+            this.labelUnit.Size = new System.Drawing.Size(34, 13);
+            this.labelUnit.TabIndex = 5;
+            this.labelUnit.Text = "Unit:";
             // 
             // comboBoxAddUnits
             // 
@@ -185,47 +185,47 @@ namespace ArmyBodger.UI
             this.buttonDecrement.UseVisualStyleBackColor = true;
             this.buttonDecrement.Click += new System.EventHandler(this.buttonDecrement_Click);
             // 
-            // headerPanel3
+            // headerPanelUnits
             // 
-            this.headerPanel3.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            this.headerPanelUnits.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.headerPanel3.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.headerPanel3.ForeColor = System.Drawing.Color.White;
-            this.headerPanel3.From = System.Drawing.Color.SkyBlue;
-            this.headerPanel3.Location = new System.Drawing.Point(0, 28);
-            this.headerPanel3.Name = "headerPanel3";
-            this.headerPanel3.Size = new System.Drawing.Size(266, 12);
-            this.headerPanel3.TabIndex = 8;
-            this.headerPanel3.Title = "Units";
-            this.headerPanel3.To = System.Drawing.Color.Black;
+            this.headerPanelUnits.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.headerPanelUnits.ForeColor = System.Drawing.Color.White;
+            this.headerPanelUnits.From = System.Drawing.Color.SkyBlue;
+            this.headerPanelUnits.Location = new System.Drawing.Point(0, 28);
+            this.headerPanelUnits.Name = "headerPanelUnits";
+            this.headerPanelUnits.Size = new System.Drawing.Size(266, 12);
+            this.headerPanelUnits.TabIndex = 8;
+            this.headerPanelUnits.Title = "Units";
+            this.headerPanelUnits.To = System.Drawing.Color.Black;
             // 
-            // headerPanel2
+            // headerPanelEquipment
             // 
-            this.headerPanel2.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            this.headerPanelEquipment.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.headerPanel2.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.headerPanel2.ForeColor = System.Drawing.Color.White;
-            this.headerPanel2.From = System.Drawing.Color.SkyBlue;
-            this.headerPanel2.Location = new System.Drawing.Point(0, 213);
-            this.headerPanel2.Name = "headerPanel2";
-            this.headerPanel2.Size = new System.Drawing.Size(266, 12);
-            this.headerPanel2.TabIndex = 7;
-            this.headerPanel2.Title = "Equipment";
-            this.headerPanel2.To = System.Drawing.Color.Black;
+            this.headerPanelEquipment.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.headerPanelEquipment.ForeColor = System.Drawing.Color.White;
+            this.headerPanelEquipment.From = System.Drawing.Color.SkyBlue;
+            this.headerPanelEquipment.Location = new System.Drawing.Point(0, 213);
+            this.headerPanelEquipment.Name = "headerPanelEquipment";
+            this.headerPanelEquipment.Size = new System.Drawing.Size(266, 12);
+            this.headerPanelEquipment.TabIndex = 7;
+            this.headerPanelEquipment.Title = "Equipment";
+            this.headerPanelEquipment.To = System.Drawing.Color.Black;
             // 
-            // headerPanel1
+            // headerPanelUpgrades
             // 
-            this.headerPanel1.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            this.headerPanelUpgrades.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.headerPanel1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.headerPanel1.ForeColor = System.Drawing.Color.White;
-            this.headerPanel1.From = System.Drawing.Color.SkyBlue;
-            this.headerPanel1.Location = new System.Drawing.Point(0, 101);
-            this.headerPanel1.Name = "headerPanel1";
-            this.headerPanel1.Size = new System.Drawing.Size(266, 12);
-            this.headerPanel1.TabIndex = 6;
-            this.headerPanel1.Title = "Upgrades";
-            this.headerPanel1.To = System.Drawing.Color.Black;
+            this.headerPanelUpgrades.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.headerPanelUpgrades.ForeColor = System.Drawing.Color.White;
+            this.headerPanelUpgrades.From = System.Drawing.Color.SkyBlue;
+            this.headerPanelUpgrades.Location = new System.Drawing.Point(0, 101);
+            this.headerPanelUpgrades.Name = "headerPanelUpgrades";
+            this.headerPanelUpgrades.Size = new System.Drawing.Size(266, 12);
+            this.headerPanelUpgrades.TabIndex = 6;
+            this.headerPanelUpgrades.Title = "Upgrades";
+            this.headerPanelUpgrades.To = System.Drawing.Color.Black;
             // 
             // headerPanel
             // 
@@ -250,10 +250,10 @@ namespace ArmyBodger.UI
             this.Controls.Add(this.buttonDelUnit);
             this.Controls.Add(this.buttonAddUnit);
             this.Controls.Add(this.comboBoxAddUnits);
-            this.Controls.Add(this.headerPanel3);
-            this.Controls.Add(this.headerPanel2);
-            this.Controls.Add(this.headerPanel1);
-            this.Controls.Add(this.label2);
+            this.Controls.Add(this.headerPanelUnits);
+            this.Controls.Add(this.headerPanelEquipment);
+            this.Controls.Add(this.headerPanelUpgrades);
+            this.Controls.Add(this.labelUnit);
             this.Controls.Add(this.panelUpgrades);
             this.Controls.Add(this.comboBoxUnits);
             this.Controls.Add(this.panelContents);
@@ -607,12 +607,11 @@ namespace ArmyBodger.UI
                     {
                         NumericUpDown numericUpDown = new NumericUpDown();
                         int numberOfUnits = currentEntry.Entry.Units.GetUnitsByName(unit.Name).Count;
-                        // A zero option maximum means no per-option limit. The expression reduces
-                        // to numberOfUnits: with a unit maximum of 10 and 4 instances it gives 10
-                        // - (10 - 4) = 4.
+                        // A zero option maximum means no per-option limit: the spinner goes up to
+                        // the number of instances.
                         if (option.Maximum == 0)
                         {
-                            numericUpDown.Maximum = unit.Maximum - (unit.Maximum - numberOfUnits);
+                            numericUpDown.Maximum = numberOfUnits;
                         }
                         else
                         {
@@ -671,7 +670,7 @@ namespace ArmyBodger.UI
                             numericUpDown = new NumericUpDown();
                             if (replacement.Maximum == 0)
                             {
-                                numericUpDown.Maximum = unit.Maximum - (unit.Maximum - numberOfUnits);
+                                numericUpDown.Maximum = numberOfUnits;
                             }
                             else
                             {
@@ -806,13 +805,13 @@ namespace ArmyBodger.UI
         {
             if (!updating)
             {
-                CheckBox sended = sender as CheckBox;
-                CheckBoxTag tag = sended.Tag as CheckBoxTag;
+                CheckBox checkBox = sender as CheckBox;
+                CheckBoxTag tag = checkBox.Tag as CheckBoxTag;
 
                 // The replacement is equipped before its script runs; a script result of false
                 // undoes it with Reset(). A result that cannot be compared with false is caught
                 // and the choice stands.
-                if (sended.Checked)
+                if (checkBox.Checked)
                 {
                     tag.Option.EquipReplacement(tag.Replacement.Equipment.Name);
 
@@ -861,12 +860,12 @@ namespace ArmyBodger.UI
         {
             if (!updating)
             {
-                CheckBox sended = sender as CheckBox;
-                CheckBoxTag tag = sended.Tag as CheckBoxTag;
+                CheckBox checkBox = sender as CheckBox;
+                CheckBoxTag tag = checkBox.Tag as CheckBoxTag;
 
                 dynamic onEquipResult = null;
                 // The equip script runs only when ticking; unticking never asks the script.
-                if (sended.Checked && !String.IsNullOrEmpty(tag.Option.OnEquipEvent))
+                if (checkBox.Checked && !String.IsNullOrEmpty(tag.Option.OnEquipEvent))
                 {
                     onEquipResult = ScriptCore.Instance.Execute(tag.Option.OnEquipEvent);
                     if (onEquipResult != null)
@@ -894,7 +893,7 @@ namespace ArmyBodger.UI
                 // follows the checkbox.
                 if (onEquipResult == null || (onEquipResult is bool && onEquipResult == true))
                 {
-                    tag.Option.Equipped = sended.Checked;
+                    tag.Option.Equipped = checkBox.Checked;
                 }
                 
                 // An option with replacements but none chosen stays equipped, so unticking it does
@@ -923,8 +922,8 @@ namespace ArmyBodger.UI
         {
             if (!updating)
             {
-                NumericUpDown sended = sender as NumericUpDown;
-                NumericUpDownTag tag = sended.Tag as NumericUpDownTag;
+                NumericUpDown numericUpDown = sender as NumericUpDown;
+                NumericUpDownTag tag = numericUpDown.Tag as NumericUpDownTag;
 
                 int numberEquipped = 0;
                 // Counts how many instances of this unit carry the option; comparing it with the
@@ -939,7 +938,7 @@ namespace ArmyBodger.UI
 
                 // Going up changes only one instance per click: the first one not carrying the
                 // option.
-                if (numberEquipped < sended.Value)
+                if (numberEquipped < numericUpDown.Value)
                 {
                     foreach (var optionUnit in tag.Entry.Entry.Units.GetUnitsByName(tag.Unit.Name))
                     {
@@ -964,7 +963,7 @@ namespace ArmyBodger.UI
                                 }
                             }
 
-                            optionUnit.Equipment[tag.Option.Equipment.Name].Reset();
+                            option.Reset();
                             break;
                         }
                     }
@@ -979,7 +978,7 @@ namespace ArmyBodger.UI
 
                         if (option.Equipped && option.Replacements.Count == 0)
                         {
-                            optionUnit.Equipment[tag.Option.Equipment.Name].Equipped = false;
+                            option.Equipped = false;
                             break;
                         }
                     }
@@ -1003,8 +1002,8 @@ namespace ArmyBodger.UI
         {
             if (!updating)
             {
-                NumericUpDown sended = sender as NumericUpDown;
-                NumericUpDownTag tag = sended.Tag as NumericUpDownTag;
+                NumericUpDown numericUpDown = sender as NumericUpDown;
+                NumericUpDownTag tag = numericUpDown.Tag as NumericUpDownTag;
 
                 int numberEquipped = 0;
                 // Counts the instances of this unit whose option currently uses this replacement.
@@ -1017,7 +1016,7 @@ namespace ArmyBodger.UI
                     }
                 }
 
-                if (numberEquipped < sended.Value)
+                if (numberEquipped < numericUpDown.Value)
                 {
                     bool isReplacementFound = false;
                     foreach (var optionUnit in tag.Entry.Entry.Units.GetUnitsByName(tag.Unit.Name))
@@ -1091,7 +1090,7 @@ namespace ArmyBodger.UI
 
                         if (option.Replacement != null && option.Replacement.Equipment.Name == tag.Replacement.Equipment.Name)
                         {
-                            optionUnit.Equipment[tag.Option.Equipment.Name].Reset();
+                            option.Reset();
                             break;
                         }
                     }
@@ -1128,8 +1127,8 @@ namespace ArmyBodger.UI
         {
             // This handler does not check updating; PopulateUpgrades sets Checked before attaching
             // it, so building the rows does not run it.
-            CheckBox sended = sender as CheckBox;
-            Upgrade upgrade = sended.Tag as Upgrade;
+            CheckBox checkBox = sender as CheckBox;
+            Upgrade upgrade = checkBox.Tag as Upgrade;
 
             // With no script the change always applies. A script result must convert to bool;
             // false leaves the upgrade as it was, though the rebuild below resets the checkbox to
@@ -1142,7 +1141,7 @@ namespace ArmyBodger.UI
 
             if (scriptEventResult)
             {
-                upgrade.Applied = sended.Checked;
+                upgrade.Applied = checkBox.Checked;
             }
 
             currentEntry.Refresh();
@@ -1161,8 +1160,8 @@ namespace ArmyBodger.UI
         /// <param name="e">Event arguments</param>
         private void comboBoxAddUnits_SelectedIndexChanged(object sender, EventArgs e)
         {
-            ComboBox sended = sender as ComboBox;
-            Unit selectedUnit = sended.SelectedItem as Unit;
+            ComboBox comboBox = sender as ComboBox;
+            Unit selectedUnit = comboBox.SelectedItem as Unit;
 
             UpdateAddRemoveButtonStatus(selectedUnit);
         }
