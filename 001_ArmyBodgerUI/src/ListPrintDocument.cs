@@ -21,10 +21,8 @@ namespace ArmyBodger.UI
             set
             {
                 // sort them by category
-                var oldEntries = value;
                 var categories = new System.Collections.Generic.List<string>();
-                entries = value;
-                foreach (var entry in oldEntries)
+                foreach (var entry in value)
                 {
                     if (!categories.Contains(entry.Category))
                     {
@@ -37,7 +35,7 @@ namespace ArmyBodger.UI
                 entries = new EntryCollection();
                 foreach (string category in categories)
                 {
-                    foreach (var entry in oldEntries)
+                    foreach (var entry in value)
                     {
                         if (entry.Category == category) entries.Add(entry);
                     }
@@ -90,9 +88,9 @@ namespace ArmyBodger.UI
                 totalPrice += entry.Cost;
             }
 
-            // Header is read through dynamic, so a header type without GameSystem or Name fails
-            // only at print time.
-            string title = ((dynamic)armyBook.Header).GameSystem + " - " + ((dynamic)armyBook.Header).Name + " Pg. " + page;
+            // Header is dynamic, so a header type without GameSystem or Name fails only at print
+            // time.
+            string title = armyBook.Header.GameSystem + " - " + armyBook.Header.Name + " Pg. " + page;
             e.Graphics.DrawString(title, titleFont, Brushes.Black, left, top);
             e.Graphics.DrawString(totalPrice + " pts", titleFont, Brushes.Black, right - 100, top);
             top += titleHeight;
