@@ -28,24 +28,24 @@ namespace ArmyBodger.UI
         /// </summary>
         private void InitializeComponent()
         {
-            this.label1 = new System.Windows.Forms.Label();
+            this.labelLoaded = new System.Windows.Forms.Label();
             this.dataGridViewGameSystems = new System.Windows.Forms.DataGridView();
             this.buttonClose = new System.Windows.Forms.Button();
             this.gameSystemBindingSource = new System.Windows.Forms.BindingSource();
-            this.dataGridViewTextBoxColumn1 = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.headerDataGridViewTextBoxColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.iconDataGridViewImageColumn = new System.Windows.Forms.DataGridViewImageColumn();
             this.DataGridColumnName = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.Authors = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.SuspendLayout();
             // 
-            // label1
+            // labelLoaded
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(12, 9);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(231, 13);
-            this.label1.TabIndex = 0;
-            this.label1.Text = "The following game systems have been loaded:";
+            this.labelLoaded.AutoSize = true;
+            this.labelLoaded.Location = new System.Drawing.Point(12, 9);
+            this.labelLoaded.Name = "labelLoaded";
+            this.labelLoaded.Size = new System.Drawing.Size(231, 13);
+            this.labelLoaded.TabIndex = 0;
+            this.labelLoaded.Text = "The following game systems have been loaded:";
             // 
             // dataGridViewGameSystems
             // 
@@ -99,12 +99,12 @@ namespace ArmyBodger.UI
             // 
             this.gameSystemBindingSource.DataSource = typeof(ArmyBodger.Core.GameSystem);
             // 
-            // dataGridViewTextBoxColumn1
+            // headerDataGridViewTextBoxColumn
             // 
-            this.dataGridViewTextBoxColumn1.DataPropertyName = "Header";
-            this.dataGridViewTextBoxColumn1.HeaderText = "Header";
-            this.dataGridViewTextBoxColumn1.Name = "dataGridViewTextBoxColumn1";
-            this.dataGridViewTextBoxColumn1.ReadOnly = true;
+            this.headerDataGridViewTextBoxColumn.DataPropertyName = "Header";
+            this.headerDataGridViewTextBoxColumn.HeaderText = "Header";
+            this.headerDataGridViewTextBoxColumn.Name = "headerDataGridViewTextBoxColumn";
+            this.headerDataGridViewTextBoxColumn.ReadOnly = true;
             // 
             // iconDataGridViewImageColumn
             // 
@@ -138,7 +138,7 @@ namespace ArmyBodger.UI
             this.ClientSize = new System.Drawing.Size(534, 244);
             this.Controls.Add(this.buttonClose);
             this.Controls.Add(this.dataGridViewGameSystems);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.labelLoaded);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.Name = "BodgerGameSystemsForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
@@ -150,11 +150,11 @@ namespace ArmyBodger.UI
 
         #endregion
 
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label labelLoaded;
         private System.Windows.Forms.DataGridView dataGridViewGameSystems;
         private System.Windows.Forms.BindingSource gameSystemBindingSource;
         private System.Windows.Forms.Button buttonClose;
-        private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn1;
+        private System.Windows.Forms.DataGridViewTextBoxColumn headerDataGridViewTextBoxColumn;
         private System.Windows.Forms.DataGridViewImageColumn iconDataGridViewImageColumn;
         private System.Windows.Forms.DataGridViewTextBoxColumn DataGridColumnName;
         private System.Windows.Forms.DataGridViewTextBoxColumn Authors;

@@ -26,7 +26,7 @@ namespace ArmyBodger.UI
     /// </summary>
     public class CheckBoxTag : NumericUpDownTag
     {
-        public CheckBoxTag(Unit unit, EntryItem entry, EquipmentOption option, EquipmentOption replacment)
-            : base(unit, entry, option, replacment) {}
+        public CheckBoxTag(Unit unit, EntryItem entry, EquipmentOption option, EquipmentOption replacement)
+            : base(unit, entry, option, replacement) {}
     }
 }
